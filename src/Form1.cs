@@ -50,6 +50,18 @@ namespace PowerDialog
             public int Attributes;
         }
 
+        /// <summary>
+        /// What the lParam of WM_COPYDATA points to; lpData carries the sender's Unicode text.
+        /// </summary>
+        [StructLayout(LayoutKind.Sequential)]
+        struct COPYDATASTRUCT
+        {
+            public IntPtr dwData;
+            public int cbData;
+            [MarshalAs(UnmanagedType.LPWStr)]
+            public string lpData;
+        }
+
         [DllImport("advapi32.dll", EntryPoint = "AdjustTokenPrivileges", SetLastError = true)]
         private static extern bool AdjustTokenPrivileges(System.IntPtr TokenHandle, bool DisableAllPrivileges, ref TOKEN_PRIVILEGES NewState, int BufferLength, IntPtr PreviousState, IntPtr ReturnLength);
 
@@ -396,7 +408,9 @@ namespace PowerDialog
                     // in step with the toggle in pictureBox1_Click.
                     this.picUpDownArrow.Image.RotateFlip(RotateFlipType.Rotate180FlipX);
                     this.picUpDownArrow.Refresh();
-                    TurnOffTimer();
+                    // Armed once the window is up: hiding it from the taskbar while Load still
+                    // runs re-creates the window inside its own creation.
+                    this.BeginInvoke(new MethodInvoker(TurnOffTimer));
                 }
             }
 
@@ -731,9 +745,9 @@ namespace PowerDialog
             {
                 case WM_COPYDATA:
                     string s = "";
-                    Type t = s.GetType();
+                    Type t = typeof(COPYDATASTRUCT);
 
-                    s = (string)m.GetLParam(t);
+                    s = ((COPYDATASTRUCT)m.GetLParam(t)).lpData;
                     System.Windows.Forms.MessageBox.Show(s);
                     break; ;
                 case WM_USER:
