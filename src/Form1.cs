@@ -388,6 +388,9 @@ namespace PowerDialog
 
         private void Form1_Load(object sender, System.EventArgs e)
         {
+            // Once only: Mono raises Load again whenever the window is re-created, as when
+            // ShowInTaskbar turns true, which would reset the action and re-toggle the timer.
+            this.Load -= new System.EventHandler(this.Form1_Load);
             dateTimePicker1.Format = DateTimePickerFormat.Custom;
             dateTimePicker1.CustomFormat = "HH:mm";
             comboBox1.SelectedIndex = 0;

@@ -135,10 +135,15 @@ namespace PowerDialog.Tests
         }
 
         [Fact]
-        public void TrayMenuStopsTheTimerAndRestores()
+        public void TrayMenuShowKeepsTheTimerAndStopDisarms()
         {
             using (Form1 form = Arm(2, DateTime.Now.AddMinutes(2)))
             {
+                Ui.Get<ToolStripMenuItem>(form, "設定画面表示ToolStripMenuItem").PerformClick();
+                Assert.True(form.ShowInTaskbar);
+                Assert.True(Ui.Get<Timer>(form, "timer1").Enabled);
+                Assert.Equal(2, Ui.Get<ComboBox>(form, "comboBox1").SelectedIndex);
+
                 Ui.Get<ToolStripMenuItem>(form, "タイマー停止ToolStripMenuItem").PerformClick();
                 Assert.False(Ui.Get<Timer>(form, "timer1").Enabled);
                 Assert.Equal(FormWindowState.Normal, form.WindowState);
