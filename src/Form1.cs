@@ -412,7 +412,7 @@ namespace PowerDialog
                     this.picUpDownArrow.Image.RotateFlip(RotateFlipType.Rotate180FlipX);
                     this.picUpDownArrow.Refresh();
                     // Armed once the window is up: hiding it from the taskbar while Load still
-                    // runs re-creates the window inside its own creation.
+                    // runs re-creates the window inside its own creation, which hangs under Mono.
                     this.BeginInvoke(new MethodInvoker(TurnOffTimer));
                 }
             }
