@@ -281,7 +281,7 @@ namespace PowerDialog
             this.picUpDownArrow.Image = global::PowerDialog.Properties.Resources.arrow_down12;
             this.picUpDownArrow.Name = "picUpDownArrow";
             this.picUpDownArrow.TabStop = false;
-            this.picUpDownArrow.Click += new System.EventHandler(this.pictureBox1_Click);
+            this.picUpDownArrow.Click += new System.EventHandler(this.picUpDownArrow_Click);
             // 
             // dateTimePicker1
             // 
@@ -408,7 +408,7 @@ namespace PowerDialog
                     this.comboBox1.SelectedIndex = int.Parse(arg[2]) - 1;
                     this.Height = WLY;
                     // The down arrow is flipped because the panel is expanded, keeping the image
-                    // in step with the toggle in pictureBox1_Click.
+                    // in step with the toggle in picUpDownArrow_Click.
                     this.picUpDownArrow.Image.RotateFlip(RotateFlipType.Rotate180FlipX);
                     this.picUpDownArrow.Refresh();
                     // Armed once the window is up: hiding it from the taskbar while Load still
@@ -425,7 +425,7 @@ namespace PowerDialog
         /// (WLY 212). The arrow image is rotated in place each time, so its direction depends on
         /// the number of toggles and not on the height.
         /// </summary>
-        private void pictureBox1_Click(object sender, System.EventArgs e)
+        private void picUpDownArrow_Click(object sender, System.EventArgs e)
         {
             if (this.Height == WSY)
             {
