@@ -448,9 +448,6 @@ namespace PowerDialog
         private void picLeftRightArrow_Click(object sender, System.EventArgs e)
         {
             int ofs = WLX - WSX;
-            System.Drawing.Point is1 = this.Location;
-            int x = is1.X;
-            int y = is1.Y;
             if (this.Width == WSX)
             {
                 this.Left = this.Left - ofs;
@@ -732,9 +729,8 @@ namespace PowerDialog
 
         private void btnSettings_Click(object sender, EventArgs e)
         {
-            DialogResult result;
             Form3 frm3 = new Form3(this.myIni);
-            result = frm3.ShowDialog(this);
+            frm3.ShowDialog(this);
             frm3.Dispose();
         }
 
@@ -747,15 +743,11 @@ namespace PowerDialog
             switch (m.Msg)
             {
                 case WM_COPYDATA:
-                    string s = "";
-                    Type t = typeof(COPYDATASTRUCT);
-
-                    s = ((COPYDATASTRUCT)m.GetLParam(t)).lpData;
-                    System.Windows.Forms.MessageBox.Show(s);
-                    break; ;
+                    System.Windows.Forms.MessageBox.Show(((COPYDATASTRUCT)m.GetLParam(typeof(COPYDATASTRUCT))).lpData);
+                    break;
                 case WM_USER:
                     MyShowDialog();
-                    break; ;
+                    break;
                 default:
                     break;
             }
