@@ -59,7 +59,7 @@ namespace PowerDialog
 					fs.Close();
 				}
 			}	
-			catch(Exception e)
+			catch(Exception)
 			{
 				return false;
 			}
